@@ -19,9 +19,7 @@ public class PassengersDestination : MonoBehaviour
 	public void PassengersWalkAwayFromBusDoor()
 	{
 		GetComponent<BoxCollider> ().enabled = false;
-		// This assigns a world position to localPosition, so it lines up only while the parent
-		// sits at the origin with no rotation or scale.
-		transform.localPosition=GameObject.FindGameObjectWithTag ("BusDoor").transform.position;
+		transform.position=GameObject.FindGameObjectWithTag ("BusDoor").transform.position;
 		gameObject.SetActive(true);
 		GetComponent<Animator> ().SetBool ("Walk", true);
 		GetComponent<Animator> ().SetBool ("Idle", false);

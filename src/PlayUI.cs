@@ -201,7 +201,7 @@ public class PlayUI : MonoBehaviour {
         {
             timer = 260;
         }
-
+        StartCoroutine("Timer");
     }
 
     IEnumerator RainEnvirnmentSfx()

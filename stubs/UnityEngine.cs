@@ -371,9 +371,11 @@ namespace UnityEngine
         public void LookAt(Transform target) { forward = (target.position - position).normalized; }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
-            Vector3 k = axis.normalized, v = position - point;
+            Vector3 k = axis.normalized;
             float cos = (float)Math.Cos(angle * Math.PI / 180), sin = (float)Math.Sin(angle * Math.PI / 180);
-            position = point + v * cos + Vector3.Cross(k, v) * sin + k * (Vector3.Dot(k, v) * (1 - cos));
+            Func<Vector3, Vector3> turn = v => v * cos + Vector3.Cross(k, v) * sin + k * (Vector3.Dot(k, v) * (1 - cos));
+            position = point + turn(position - point);
+            forward = turn(forward);
         }
     }
 
