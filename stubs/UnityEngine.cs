@@ -161,7 +161,6 @@ namespace UnityEngine
                 frame++;
                 Time.deltaTime = FixedStep * Time.timeScale;
                 now += Time.deltaTime;
-                Time.time = (float)now;
                 foreach (MonoBehaviour behaviour in Behaviours().Where(b => !b.started))
                 {
                     behaviour.started = true;
@@ -202,7 +201,7 @@ namespace UnityEngine
             foreach (GameObject g in GameObject.scene.ToList())
                 Object.Destroy(g);
             routines.Clear(); invokes.Clear(); loads.Clear(); keys.Clear(); Log.Clear();
-            now = 0; frame = 0; Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
+            now = 0; frame = 0; Time.deltaTime = 0; Time.timeScale = 1;
             AudioListener.pause = false; RenderSettings.skybox = null; RenderSettings.ambientIntensity = 0;
             Application.loadedLevelName = null; OpenedURL = null; QuitAsked = false;
         }
@@ -277,7 +276,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float timeScale = 1, deltaTime, time;
+        public static float timeScale = 1, deltaTime;
+        public static float time { get { return (float)Engine.now; } }
     }
 
     public static class Debug
@@ -401,7 +401,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         string playing;
-        public bool isPlaying { get { return playing != null; } }
         public bool IsPlaying(string name) { return playing == name; }
         public bool Play(string animation) { playing = animation; return true; }
     }
