@@ -113,6 +113,7 @@ public class MainUI : MonoBehaviour
 
 	public void ShowWhichPhase(int _whichphase)
 	{
+		CurrentPhase = _whichphase;
 		switch (_whichphase)
 		{
 		case 1:

@@ -109,6 +109,10 @@ public class MenuTests : GameTest
 			menu.SwitchbetweenPhases(step);
 			Assert.Equal(new[] { shown }, Enumerable.Range(1, 3).Where(p => phases[p - 1].activeSelf));
 		}
+		menu.OnBack("LevelSelectionPanel");
+		menu.ShowWhichPhase(2);
+		menu.SwitchbetweenPhases(1);
+		Assert.Equal(new[] { 3 }, Enumerable.Range(1, 3).Where(p => phases[p - 1].activeSelf));
 	}
 
 	[Fact]
