@@ -46,7 +46,6 @@ public class PlayUI : MonoBehaviour {
     /*------------------------BACK MIRROR------------------------*/
 
     int timer = 120;
-    int temp;
     bool IsTimerPause;
     bool HornPlaying;
 
@@ -116,12 +115,10 @@ public class PlayUI : MonoBehaviour {
         }
 
 
-        temp = GameManager.Instance.GetWhichLevel();
-		
 		// Every level object except the chosen one is destroyed, so GameLevel must hold one entry
 		// per level index and GetWhichLevel must be a valid index into it.
 		for (int i = 0; i < GameLevel.Length; i++) {
-			if ( temp!= i) {
+			if (_whichlevel != i) {
 				Destroy(GameLevel[i]);
 			}
 			
