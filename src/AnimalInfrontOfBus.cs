@@ -1,7 +1,7 @@
 using UnityEngine;
 public class AnimalInfrontOfBus : MonoBehaviour
 {
-    GameObject temp;
+    GameObject animal;
     public bool animalintrigger;
     void OnTriggerEnter(Collider other)
     {
@@ -9,11 +9,11 @@ public class AnimalInfrontOfBus : MonoBehaviour
         if(other.gameObject.name.Equals("OnRoadGoat") || other.gameObject.name.Equals("OnRoadCow") || other.gameObject.name.Equals("OnRoadSheep"))
         {
             animalintrigger=true;
-            temp = other.gameObject;
+            animal = other.gameObject;
         }
     }
-    public GameObject Return()
+    public GameObject GetAnimal()
     {
-        return temp;
+        return animal;
     }
 }

@@ -5,9 +5,9 @@ public class BusStop : MonoBehaviour {
 	/// Static, so it is shared by all stops: passengers boarded at one stop are the ones dropped at
 	/// the next.
 	/// </summary>
-	static GameObject[] tempPassengers;
+	static GameObject[] boardedPassengers;
 	bool a;
-	int temp;
+	int stepsAtStop;
 	static int currentStop=1;
 	void Start()
 	{
@@ -20,8 +20,8 @@ public class BusStop : MonoBehaviour {
 		{
 			// Counts physics steps spent inside and is never reset on exit, so short stays add up
 			// until 100 is reached.
-			temp=temp+1;
-			if(temp>=100)
+			stepsAtStop=stepsAtStop+1;
+			if(stepsAtStop>=100)
 			{
 				Debug.Log("BusStop");
 				// Disabling the collider ends further OnTriggerStay calls, so each stop fires
@@ -40,12 +40,12 @@ public class BusStop : MonoBehaviour {
 					// Moves the counter from 1 to 2, so the first InWayStop loads
 					// InWayStop1Passengers.
 					currentStop=currentStop+1;
-					tempPassengers=GameObject.FindGameObjectsWithTag("StartStopPassengers");
-					foreach(GameObject go in tempPassengers)
+					boardedPassengers=GameObject.FindGameObjectsWithTag("StartStopPassengers");
+					foreach(GameObject go in boardedPassengers)
 					{
 						go.GetComponent<PassengersDestination>().PassengersWalkTowardsBusDoor();
 					}
-					col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",tempPassengers.Length);
+					col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",boardedPassengers.Length);
 					// The next stop is the object named "1"; GetComponentInParent also searches
 					// that object itself. Without it the route goes straight to FinalStop.
 					if(GameObject.Find("1"))
@@ -67,22 +67,22 @@ public class BusStop : MonoBehaviour {
 				else if(gameObject.CompareTag("InWayStop"))
 				{
 					// Requires a StartStop to have filled the list first; a null list throws here.
-					foreach(GameObject go in tempPassengers)
+					foreach(GameObject go in boardedPassengers)
 					{
 						go.GetComponent<PassengersDestination>().PassengersWalkAwayFromBusDoor();
 					}
-					tempPassengers=null;
+					boardedPassengers=null;
 					// Counter values 2 to 5 pick InWayStop1 to InWayStop4 passengers. For example,
 					// at 3 the bus loads InWayStop2Passengers and activates stop "3".
 					if(currentStop==2)
 					{
 						Debug.Log("cc "+ currentStop);
-						tempPassengers=GameObject.FindGameObjectsWithTag("InWayStop1Passengers");
-						foreach(GameObject go in tempPassengers)
+						boardedPassengers=GameObject.FindGameObjectsWithTag("InWayStop1Passengers");
+						foreach(GameObject go in boardedPassengers)
 						{
 							go.GetComponent<PassengersDestination>().PassengersWalkTowardsBusDoor();
 						}
-						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",tempPassengers.Length);
+						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",boardedPassengers.Length);
 						if(GameObject.Find("2"))
 						{	
 							GameObject.Find("2").GetComponentInParent<BoxCollider>().enabled=true;
@@ -98,12 +98,12 @@ public class BusStop : MonoBehaviour {
 					}
 					else if(currentStop==3)
 					{
-						tempPassengers=GameObject.FindGameObjectsWithTag("InWayStop2Passengers");
-						foreach(GameObject go in tempPassengers)
+						boardedPassengers=GameObject.FindGameObjectsWithTag("InWayStop2Passengers");
+						foreach(GameObject go in boardedPassengers)
 						{
 							go.GetComponent<PassengersDestination>().PassengersWalkTowardsBusDoor();
 						}
-						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",tempPassengers.Length);
+						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",boardedPassengers.Length);
 						if(GameObject.Find("3"))
 						{
 							GameObject.Find("3").GetComponentInParent<BoxCollider>().enabled=true;
@@ -119,12 +119,12 @@ public class BusStop : MonoBehaviour {
 					}
 					else if(currentStop==4)
 					{
-						tempPassengers=GameObject.FindGameObjectsWithTag("InWayStop3Passengers");
-						foreach(GameObject go in tempPassengers)
+						boardedPassengers=GameObject.FindGameObjectsWithTag("InWayStop3Passengers");
+						foreach(GameObject go in boardedPassengers)
 						{
 							go.GetComponent<PassengersDestination>().PassengersWalkTowardsBusDoor();
 						}
-						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",tempPassengers.Length);
+						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",boardedPassengers.Length);
 						if(GameObject.Find("4"))
 						{
 							GameObject.Find("4").GetComponentInParent<BoxCollider>().enabled=true;
@@ -140,12 +140,12 @@ public class BusStop : MonoBehaviour {
 					}
 					else if(currentStop==5)
 					{
-						tempPassengers=GameObject.FindGameObjectsWithTag("InWayStop4Passengers");
-						foreach(GameObject go in tempPassengers)
+						boardedPassengers=GameObject.FindGameObjectsWithTag("InWayStop4Passengers");
+						foreach(GameObject go in boardedPassengers)
 						{
 							go.GetComponent<PassengersDestination>().PassengersWalkTowardsBusDoor();
 						}
-						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",tempPassengers.Length);
+						col.gameObject.GetComponent<Player>().StartCoroutine("RidePassengersOnBus",boardedPassengers.Length);
 						GameObject.FindGameObjectWithTag("FinalStop").GetComponent<BoxCollider>().enabled=true;
 						GameObject.Find("FinalStop").GetComponentInParent<MeshRenderer>().enabled=true;
 						GameObject.FindGameObjectWithTag("CurrentStop").transform.position=GameObject.Find("FinalStop").transform.position;
@@ -158,7 +158,7 @@ public class BusStop : MonoBehaviour {
 					Debug.Log("PLay");
 					GameObject.FindGameObjectWithTag("Player").GetComponent<Player>().StartCoroutine("activestopcameraforfinalstop");
 					// Drops whoever boarded at the last stop; nobody boards here.
-					foreach(GameObject go in tempPassengers)
+					foreach(GameObject go in boardedPassengers)
 					{
 						go.GetComponent<PassengersDestination>().PassengersWalkAwayFromBusDoor();
 					}

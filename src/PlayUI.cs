@@ -432,7 +432,7 @@ public class PlayUI : MonoBehaviour {
         if (_animalinfrontofbus.animalintrigger)
         {
             _animalinfrontofbus.animalintrigger = false;
-            GameObject Animal = _animalinfrontofbus.Return();
+            GameObject Animal = _animalinfrontofbus.GetAnimal();
             Animal.GetComponent<OnRoadAnimals>().AnimalWalkAwayFromRoad();
         }
     }

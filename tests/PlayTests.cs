@@ -305,7 +305,7 @@ public class PlayTests : GameTest
 		Assert.False(front.animalintrigger);
 		front.gameObject.SendMessage("OnTriggerEnter", cow.GetComponent<BoxCollider>());
 		Assert.True(front.animalintrigger);
-		Assert.Same(cow.gameObject, front.Return());
+		Assert.Same(cow.gameObject, front.GetAnimal());
 		cow.gameObject.SendMessage("OnTriggerEnter", cow.AnimalOffRoadPoint.GetComponent<BoxCollider>());
 		Assert.False(cow);
 	}
