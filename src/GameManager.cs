@@ -22,7 +22,7 @@ public class GameManager : MonoBehaviour {
 	}
 	void Awake()
 	{
-		Screen.sleepTimeout=(-1);
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 		// A second copy arriving with a new scene is destroyed so only the first instance and its
 		// DontDestroyOnLoad object survive.
 		if (instance)    

@@ -309,6 +309,7 @@ namespace UnityEngine
     }
 
     public static class Screen { public static int sleepTimeout; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
     public static class AudioListener { public static bool pause; }
     public static class RenderSettings
     {
