@@ -102,7 +102,7 @@ public class MainUI : MonoBehaviour
 			if (GameManager.Instance.GetLevel(i)==true)
 			{
 				LevelButtons[i].transform.GetChild(0).gameObject.SetActive(false);
-				LevelButtons[i].GetComponent<Button>().enabled=true;
+				LevelButtons[i].enabled=true;
 			}
 		}
 		
